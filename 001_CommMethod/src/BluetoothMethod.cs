@@ -1,0 +1,206 @@
+using System;
+using System.Collections.Generic;
+using InTheHand.Net.Sockets;
+using InTheHand.Net.Bluetooth;
+using InTheHand.Net;
+using System.Threading;
+using System.IO;
+
+using System.Windows.Forms;
+using XMoveData;
+using System.Runtime.InteropServices;
+
+namespace CommMethod
+{
+    /// <summary>
+    /// Uses a Bluetooth virtual COM port through the inherited serial path and framing.
+    /// </summary>
+    public class BluetoothCom : UartSerialComm
+    {
+        [DllImport("BthUtil.dll", SetLastError = true)]
+        public static extern int BthGetMode(out RadioMode dwMode);
+
+        [DllImport("BthUtil.dll", SetLastError = true)]
+        public static extern int BthSetMode(RadioMode dwMode);
+        
+        #region ICommMethod 成员
+
+        public override string PublicName
+        {
+            get { return "蓝牙虚拟串口"; }
+        }
+        #endregion
+
+        public BluetoothCom()
+            : base()
+        {
+        }
+
+
+ /// <summary>
+ /// Values are passed straight to the BthUtil functions, so the numbers must match that API.
+ /// </summary>
+ public enum RadioMode
+    {
+        BTH_POWER_OFF = 0,
+        BTH_CONNECTABLE = 1,
+        BTH_DISCOVERABLE = 2         
+    }
+    }
+
+   
+   public class BluetoothAdvanced : ICommMethod
+    {
+       BluetoothClient bluetoothClient;
+       Thread ReceiveThread;
+       public bool isConnecting=false;
+       Guid service = new Guid("{7A51FDC2-FDDF-4c9b-AFFC-98BCD91BF93B}");
+       BluetoothClient cli = new BluetoothClient();
+       BluetoothDeviceInfo[] devices;
+       private List<String> Portlist_;
+		public List<String> Portlist
+		{
+			get { return Portlist_; }
+			set { Portlist_ = value; }
+		}
+		NodeListClass thisNodeListClass_;
+
+		public NodeListClass thisNodeListClass
+		{
+			get { return thisNodeListClass_; }
+			set { thisNodeListClass_ = value; }
+		}
+
+        #region ICommMethod 成员
+
+        public string PublicName
+        {
+            get
+            { return "标准蓝牙通信"; }
+        }
+
+        /// <summary>
+        /// Returns false if already connected. Needs GetPortList first, because index selects from
+        /// the devices found by that discovery, in Portlist order.
+        /// </summary>
+        public bool OpenPort(int index)
+        {
+            if (isConnected() == true)
+            {
+                return false;
+            }
+            BluetoothRadio.PrimaryRadio.Mode = RadioMode.Connectable;//设置为connectable模式
+
+            BluetoothDeviceInfo device1 = new BluetoothDeviceInfo(devices[index].DeviceAddress);
+
+            bluetoothClient = new BluetoothClient();
+
+            // The remote device must expose this RFCOMM service class for Connect to succeed.
+            Guid mServiveClass = Guid.Parse("fa87c0d0-afac-11de-8a39-0800200c9a66");//搜索到的蓝牙设备的GUID.
+            try
+            {
+                bluetoothClient.Connect(devices[index].DeviceAddress, mServiveClass);//通过建立蓝牙套接字建立蓝牙连接
+             
+            }
+            catch (Exception ex)
+            {
+                throw ex;
+            }
+
+            ReceiveThread = new Thread(new ThreadStart(ReceiveMethod));
+
+            ReceiveThread.Start();
+
+            return true;
+        }
+
+        public bool isConnected()
+        {
+            return isConnecting;
+        }
+
+        /// <summary>
+        /// isConnecting turns true only once this thread runs, so isConnected may briefly be false
+        /// right after OpenPort returns.
+        /// </summary>
+        public void ReceiveMethod()
+        {
+            isConnecting = true;
+            byte[] ReceiveBytes=new byte[128];
+
+            while (isConnecting)
+            {
+                try
+                {
+                    Stream stream = bluetoothClient.GetStream();
+                    // A zero-byte read means the remote side closed the link.
+                    if (stream.Read(ReceiveBytes, 0, 128) != 0)
+                        thisNodeListClass.NewDataProcess(ReceiveBytes);
+                    else
+                    {
+                        isConnecting = false;
+                        MessageBox.Show("通信已中断");
+                    }
+
+                   
+
+                }
+                catch (Exception ex)
+                {
+                     isConnecting=false;
+                     MessageBox.Show (ex.ToString());
+                }
+               
+            }
+           }
+
+
+        public bool CloseCurrentPort()
+        {
+            if (isConnected() == false)
+            {
+                return true ;
+            }
+
+            bluetoothClient.Close();
+
+            // The client is closed before Abort, so a thread blocked in Read is also released.
+            ReceiveThread.Abort();
+            
+            return true;
+        }
+
+        public bool isOpen()
+        {
+            return isConnected();
+
+        }
+
+        public void GetPortList()
+        {
+		    Portlist = new List<string>();
+
+			// Discovery blocks for a while, which is why ComManager calls GetPortList on a worker
+			// thread.
+			devices=cli.DiscoverDevices ();
+            for (int i = 0; i < devices.Length; ++i)
+            {
+                BluetoothDeviceInfo device =  devices[i];
+                device.Update();
+
+					device.Refresh();
+
+					Portlist.Add(device.DeviceName);
+            }
+
+		}
+
+        public virtual void NodeControlMethod()
+        {
+        }
+
+
+        #endregion
+    }
+
+}

@@ -1,0 +1,221 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Sockets;
+using System.Net;
+using System.Threading;
+using System.Windows.Forms;
+using XMoveData;
+namespace CommMethod
+{
+    public partial class WiFiMethod : XCommUserCtl, ICommMethod
+    {
+
+        public bool connectFlag = false;//当前是否已经连接
+        public bool transFlag = false;
+        public bool isConnectedSuccess = false;
+        private TcpClient tcpClient;
+        private Thread ReceiveThread;
+        private NetworkStream networkStream;
+        private TcpListener tcpListener;
+        private byte[] receiveBytes = new byte[128];
+        ushort portNumber_;//端口号
+        public ushort portNumber
+        {
+            get { return portNumber_; }
+            set { portNumber_ = value; }
+        }
+      private    List<String> Portlist_;
+        public    List<String> Portlist
+
+		{
+			get { return Portlist_; }
+			set { Portlist_ = value; }
+		}
+		public string PublicName
+		{
+            get { return "WIFI局域网或3G"; }
+		}
+        NodeListClass _thisNodeListClass;
+        public NodeListClass thisNodeListClass
+        {
+            get { return _thisNodeListClass; }
+            set { _thisNodeListClass = value; }
+        }
+
+        public WiFiMethod()
+        {
+            this.InitializeComponent();
+            // Binds the text box to portNumber, so typed text updates the property as the user
+            // edits it.
+            textBox2.DataBindings.Add("Text", this, "portNumber", false, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged);
+            Portlist = new List<string>();
+        }
+
+        /// <summary>
+        /// Listens on the local address picked from Portlist at portNumber. Accepting and reading
+        /// run on a separate thread, so true only means the listener was created, not that a client
+        /// connected.
+        /// </summary>
+        public bool OpenPort(int index)
+        {
+            
+            // A second open while connected throws instead of returning false.
+            if (connectFlag)
+            {
+				throw new Exception("Transfer already began!");
+			}
+
+            IPAddress ipaddr;
+
+            try
+            {
+                ipaddr = IPAddress.Parse(Portlist[index]);
+                tcpListener = new TcpListener(ipaddr, portNumber);
+                ReceiveThread = new Thread(new ThreadStart(ReceiveMethod));
+                ReceiveThread.Start();
+                if (tcpListener == null == true)
+                {
+                    throw new Exception("错误的IP地址或端口");
+                }
+                
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                if (tcpListener != null)
+                {
+                    tcpListener.Stop();
+                    tcpListener = null;}
+                return false;
+			}
+
+            
+
+            return true;
+
+		
+
+        }
+
+        public bool isConnected()
+        {
+            return isConnectedSuccess;
+        }
+
+
+        /// <summary>
+        /// The outer loop restarts the listener and waits for a new client after a failed accept or
+        /// stream. The inner loop reads until a read throws.
+        /// </summary>
+        private void ReceiveMethod()
+        {
+            transFlag = true;
+            while (transFlag)
+            {
+                try
+                {
+                    tcpListener.Start();
+                    tcpClient = tcpListener.AcceptTcpClient();
+                
+                }
+                catch
+                {
+                    RefreshTrans();
+                    continue;
+                }
+                try
+                {
+                    networkStream = tcpClient.GetStream();
+                    transFlag = true;
+
+                    while (transFlag)
+                    {
+                        try
+                        {
+                            // This is set before each blocking read, so isConnected reports true
+                            // while a client is attached.
+                            isConnectedSuccess = true;
+
+                            networkStream.Read(receiveBytes, 0, 128);
+                            thisNodeListClass.NewDataProcess(receiveBytes);
+
+				        }
+                        catch (Exception ex)
+                        {
+                            MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                            transFlag = false;
+                        }
+                    }
+                }
+                catch
+                {
+                    RefreshTrans();
+                }	
+               
+            }
+
+
+        }
+
+        /// <summary>
+        /// Releases the stream and client and stops the listener. The listener object is kept so
+        /// ReceiveMethod can start it again.
+        /// </summary>
+        void RefreshTrans()
+        {
+            if (networkStream != null)
+            {
+                networkStream.Close();
+                networkStream.Dispose();
+                networkStream = null;
+			}
+            if (tcpClient != null)
+            {
+                tcpClient.Close();
+                ((IDisposable)tcpClient).Dispose();
+                tcpClient = null;
+			}
+            if (tcpListener != null)
+            {
+                tcpListener.Stop();
+			}
+            connectFlag = false;
+            isConnectedSuccess = false;
+        
+
+		}
+        public bool CloseCurrentPort()
+        {
+            isConnectedSuccess = false;
+
+            return true;
+        }
+        public bool isOpen()
+        {
+            return false;
+		}
+
+        /// <summary>
+        /// Adds every address of this host. The list is not cleared first, so each repeated call
+        /// appends the same addresses again.
+        /// </summary>
+        public void GetPortList()
+        {
+
+            IPHostEntry hostEntry = Dns.Resolve(Dns.GetHostName());
+            IPAddress ipaddr;
+
+            foreach (IPAddress address in hostEntry.AddressList)
+            {
+                ipaddr = address;
+                Portlist.Add(ipaddr.ToString());
+            }
+            
+
+		}
+
+        public void NodeControlMethod()
+        {
+		}
+    }
+}
