@@ -216,7 +216,7 @@ namespace CommMethod
         {
             get { 
                 List<string>Result=new List<string>();
-                System.Reflection.Assembly localAssembly = System.Reflection.Assembly.LoadFile(Application.StartupPath+"\\CommMethod.dll");
+                System.Reflection.Assembly localAssembly = System.Reflection.Assembly.LoadFrom(Application.StartupPath+"\\CommMethod.dll");
 
                 foreach (Type CommMethodApplication in localAssembly.GetTypes())
                 {

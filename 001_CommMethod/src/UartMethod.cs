@@ -215,7 +215,8 @@ namespace CommMethod
             thisSerialPort.DataReceived += new SerialDataReceivedEventHandler(thisSerialPort_DataReceived);
             // The threshold uses PacketLength before any subclass changes it. It stays at 18 even
             // for 32-byte subclasses.
-            thisSerialPort.ReceivedBytesThreshold = PacketLength+2;
+            try { thisSerialPort.ReceivedBytesThreshold = PacketLength+2; }
+            catch (NotImplementedException) { }//Mono没有实现该属性
         }
 
         public override string PublicName
