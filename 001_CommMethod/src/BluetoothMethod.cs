@@ -147,8 +147,10 @@ namespace CommMethod
                 }
                 catch (Exception ex)
                 {
+                     // CloseCurrentPort clears isConnecting first: a read it ends is no error.
+                     if (isConnecting)
+                         MessageBox.Show (ex.ToString());
                      isConnecting=false;
-                     MessageBox.Show (ex.ToString());
                 }
                
             }
@@ -162,6 +164,7 @@ namespace CommMethod
                 return true ;
             }
 
+            isConnecting = false;
             bluetoothClient.Close();
 
             // The client is closed before Abort, so a thread blocked in Read is also released.

@@ -153,8 +153,26 @@ namespace CommMethod
 
 		#region ICommMethod 成员
 
+        /// <summary>
+        /// Opens the control on the port number of Portlist[index]; OnComm comes when one raw frame
+        /// has arrived, and Input then takes that frame.
+        /// </summary>
+        public override bool OpenPort(int index)
+        {
+            if (base.OpenPort(index))
+                return true;
+            thisAxMSComm.CommPort = short.Parse(Portlist[index].Substring(3));
+            thisAxMSComm.RThreshold = (short)(PacketLength + 2);
+            thisAxMSComm.InputLen = (short)(PacketLength + 2);
+            thisAxMSComm.OnComm += thisAxMSComm_OnComm;
+            thisAxMSComm.PortOpen = true;
+            return true;
+        }
+
         public override bool CloseCurrentPort()
         {
+            // ComManager hands the same control to every new instance, so the handler goes too.
+            thisAxMSComm.OnComm -= thisAxMSComm_OnComm;
             thisAxMSComm.PortOpen = false;
 
             return true;

@@ -1,0 +1,166 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using AxMSCommLib;
+using CommMethod;
+using XMoveData;
+using Xunit;
+
+public class CommTests
+{
+    static int FreePort()
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
+    [Fact]
+    public void WiFiReceivesPhonePacketsIntoTheNodeList()
+    {
+        NodeListClass nodes = new NodeListClass();
+        WiFiMethod wifi = new WiFiMethod();
+        wifi.thisNodeListClass = nodes;
+        wifi.portNumber = (ushort)FreePort();
+        wifi.GetPortList();
+        Assert.True(wifi.OpenPort(wifi.Portlist.IndexOf("127.0.0.1")));
+
+        TcpClient wifiPeer = new TcpClient();
+        Assert.True(Packets.Until(() => { try { wifiPeer.Connect(IPAddress.Loopback, wifi.portNumber); return true; } catch (SocketException) { return false; } }));
+        byte[] packet = Packets.Phone(1.5f, -9.75f, 0.25f);
+        wifiPeer.GetStream().Write(packet, 0, packet.Length);
+
+        XNodePhone phone = (XNodePhone)nodes.FindNodeByID(NodeID.PhoneNode);
+        Assert.True(Packets.Until(() => phone.AccX == -9.75f));
+        Assert.Equal(1.5f, phone.GyroX);
+        Assert.Equal(0.25f, phone.ComX);
+        Assert.True(wifi.isConnected());
+        Assert.True(wifi.CloseCurrentPort());
+        Assert.False(wifi.isConnected());
+        // CloseCurrentPort leaves the reader thread running; it ends once transFlag is cleared and the peer leaves.
+        wifi.transFlag = false;
+        wifiPeer.Close();
+    }
+
+    [Fact]
+    public void BluetoothDiscoversConnectsReceivesAndCloses()
+    {
+        TcpListener glove = new TcpListener(IPAddress.Loopback, 0);
+        glove.Start();
+        int port = ((IPEndPoint)glove.LocalEndpoint).Port;
+        Environment.SetEnvironmentVariable("BLUETOOTH_DEVICES", "phone=" + FreePort() + ";glove=" + port);
+        try
+        {
+            NodeListClass nodes = new NodeListClass();
+            BluetoothAdvanced bluetooth = new BluetoothAdvanced();
+            bluetooth.thisNodeListClass = nodes;
+            bluetooth.GetPortList();
+            Assert.Equal(new[] { "phone", "glove" }, bluetooth.Portlist);
+
+            Assert.True(bluetooth.OpenPort(1));
+            using (TcpClient link = glove.AcceptTcpClient())
+            {
+                byte[] packet = Packets.Phone(2f, 3f, 4f);
+                link.GetStream().Write(packet, 0, packet.Length);
+                XNodePhone phone = (XNodePhone)nodes.FindNodeByID(NodeID.PhoneNode);
+                Assert.True(Packets.Until(() => phone.ComX == 4f));
+                Assert.Equal(3f, phone.AccX);
+                Assert.True(bluetooth.isOpen());
+
+                Assert.True(bluetooth.CloseCurrentPort());
+                Assert.False(bluetooth.isOpen());
+                Assert.Equal(0, link.GetStream().Read(new byte[1], 0, 1));
+            }
+        }
+        finally
+        {
+            glove.Stop();
+            Environment.SetEnvironmentVariable("BLUETOOTH_DEVICES", null);
+        }
+    }
+
+    [Fact]
+    public void AtlSerialWritesTheControlPacketAndReceivesFrames()
+    {
+        using (PtyPair pty = new PtyPair(3))
+        {
+            NodeListClass nodes = new NodeListClass();
+            nodes.SetAllNodeToWorkMode(new NodeWorkMode(BasicState.AlwaysWork, ReceivePickerMode.PatMode, NodeFreshSpeed.Speed132));
+            UartActiveXComm atl = new UartActiveXComm();
+            atl.thisNodeListClass = nodes;
+            atl.thisAxMSComm = new AxMSComm();
+            atl.GetPortList();
+            Assert.True(atl.OpenPort(atl.Portlist.IndexOf("COM3")));
+            Assert.True(atl.isOpen());
+
+            atl.NodeControlMethod();
+            byte[] control = pty.Receive(15);
+            Assert.Equal(0x23, control[0]);
+            Assert.All(control, b => Assert.True(b == 0x23 || b == 0x24 || b == 0xE7));
+            Assert.Equal(0x24, control[14]);
+
+            // Two frames in one write, the first split from its tail byte.
+            byte[] head = Packets.Mems((byte)NodeID.HeadNode, 0xE7);
+            byte[] waist = Packets.Mems((byte)NodeID.WaistNode, 0xE7, gyroHigh: 0x00, gyroLow: 0x10);
+            pty.Send(0x23);
+            pty.Send(head);
+            pty.Send(0x24, 0x23);
+            pty.Send(waist);
+            pty.Send(0x24);
+            XNodeMEMS headNode = (XNodeMEMS)nodes.FindNodeByID(NodeID.HeadNode);
+            XNodeMEMS waistNode = (XNodeMEMS)nodes.FindNodeByID(NodeID.WaistNode);
+            Assert.True(Packets.Until(() => waistNode.isRefreshed));
+            Assert.Equal(400 * 0.061f, headNode.GyroX);
+            Assert.Equal(16 * 0.061f, waistNode.GyroX);
+
+            Assert.True(atl.CloseCurrentPort());
+            Assert.False(atl.isOpen());
+        }
+    }
+
+    /// <summary>The framing of the serial methods, reached through UartMethod's own members.</summary>
+    class FramedUart : UartMethod
+    {
+        public void Receive(byte[] raw)
+        {
+            RawBuffer = raw;
+            DataProcess();
+        }
+
+        public byte[] Control()
+        {
+            return GetControlMethod();
+        }
+    }
+
+    static byte[] Frame(byte head, byte[] payload, byte tail)
+    {
+        byte[] raw = new byte[payload.Length + 2];
+        raw[0] = head;
+        payload.CopyTo(raw, 1);
+        raw[raw.Length - 1] = tail;
+        return raw;
+    }
+
+    [Fact]
+    public void SerialFramingPassesGoodFramesOnlyAndWrapsTheControlPacket()
+    {
+        NodeListClass nodes = new NodeListClass();
+        nodes.SetAllNodeToWorkMode(new NodeWorkMode(BasicState.AlwaysWork, ReceivePickerMode.PatMode, NodeFreshSpeed.Speed132));
+        FramedUart uart = new FramedUart();
+        uart.thisNodeListClass = nodes;
+        XNode head = nodes.FindNodeByID(NodeID.HeadNode);
+
+        uart.Receive(Frame(0x24, Packets.Mems((byte)NodeID.HeadNode, 0xE7), 0x24));
+        uart.Receive(Frame(0x23, Packets.Mems((byte)NodeID.HeadNode, 0xE7), 0x23));
+        Assert.False(head.isRefreshed);
+        uart.Receive(Frame(0x23, Packets.Mems((byte)NodeID.HeadNode, 0xE7), 0x24));
+        Assert.True(head.isRefreshed);
+
+        nodes.FindNodeByID(NodeID.LeftArmNode).WorkMode = new NodeWorkMode(0x12);
+        byte[] expected = { 0x23, 0xE7, 0xE7, 0xE7, 0xE7, 0x12, 0xE7, 0xE7, 0xE7, 0xE7, 0xE7, 0xE7, 0xE7, 0xE7, 0x24 };
+        Assert.Equal(expected, uart.Control());
+    }
+}
