@@ -129,13 +129,13 @@ namespace XMoveData
         }
 
         /// <summary>
-        /// Both bytes are cast to sbyte, so b is sign-extended before it is added. a=0x01, b=0x10
-        /// gives 272 * 0.061 = 16.592. With b=0x90 it gives 256 - 112 = 144.
+        /// a is the signed high byte and b the unsigned low byte of a 16-bit value. a=0x01, b=0x10
+        /// gives 272 * 0.061 = 16.592. With b=0x90 it gives 0x0190 = 400.
         /// </summary>
         public static float GyroDataTransform(Byte a, Byte b)
         {
             sbyte temp_a = (sbyte)a;
-            sbyte temp_b = (sbyte)b;
+            Byte temp_b = b;
             int m = temp_a << 8;
             m += temp_b;
             return 0.061f * m;
@@ -220,9 +220,10 @@ namespace XMoveData
             ComY = XNodeMEMS.AccDataTransform(buffer[14]);
             ComZ = XNodeMEMS.AccDataTransform(buffer[15]);
 
-            // isRefreshed is set only after a packet has been decoded in full. Rejected packets
-            // leave the earlier readings and the flag unchanged.
+            // isRefreshed is set and the packet counted only after a packet has been decoded in
+            // full. Rejected packets leave the earlier readings, the flag and the count unchanged.
             isRefreshed = true;
+            RefreshTimeCounter++;
             return true;
         }
     }
@@ -268,6 +269,7 @@ namespace XMoveData
             ComY = XNodeMEMS.AccDataTransform(buffer[14]);
             ComZ = XNodeMEMS.AccDataTransform(buffer[15]);
             isRefreshed = true;
+            RefreshTimeCounter++;
             return true;
         }
 
@@ -481,7 +483,7 @@ namespace XMoveData
         /// The key state is updated before the base MEMS checks run. A packet that base rejects
         /// still updates the key edges and the last key state.
         /// </summary>
-        public virtual bool NodePacketProcess(Byte[] Buffer)
+        public override bool NodePacketProcess(Byte[] Buffer)
         {
             if (Buffer == null || Buffer.Length <= XMove_Config.XMEMS_KEYBOARD_DF)
                 return false;
