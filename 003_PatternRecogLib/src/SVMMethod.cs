@@ -33,10 +33,8 @@ namespace PatternRecogLib
         }
         public void AddNodeToMyHandRecogOneBuff(float data)
         {
-            // Only indices 0..198 are ever filled, so index 199 keeps whatever
-            // MyHandRecogOneBuffInit put there (feature 200 stays 0); values past the 199th are
-            // silently dropped.
-            if (MyHandRecogOneBuffFlag < 199)
+            // Fills indices 0..199 (features 1..200); values past the 200th are silently dropped.
+            if (MyHandRecogOneBuffFlag < 200)
             {
                 MyHandRecogOneBuff[MyHandRecogOneBuffFlag] = new SVM.Node(MyHandRecogOneBuffFlag + 1, data);
                 MyHandRecogOneBuffFlag++;
