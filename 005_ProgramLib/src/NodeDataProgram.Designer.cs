@@ -24,11 +24,14 @@ namespace ProgramLib
             this.textBoxNodeData.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(64)))), ((int)(((byte)(64)))), ((int)(((byte)(64)))));
             this.textBoxNodeData.Dock = System.Windows.Forms.DockStyle.Fill;
             this.textBoxNodeData.ForeColor = System.Drawing.SystemColors.ButtonFace;
+            this.textBoxNodeData.Location = new System.Drawing.Point(0, 0);
             this.textBoxNodeData.Multiline = true;
             this.textBoxNodeData.Name = "textBoxNodeData";
             this.textBoxNodeData.ReadOnly = true;
-            this.textBoxNodeData.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
+            this.textBoxNodeData.ScrollBars = System.Windows.Forms.ScrollBars.Both;
+            this.textBoxNodeData.Size = new System.Drawing.Size(415, 184);
             this.textBoxNodeData.TabIndex = 0;
+            this.textBoxNodeData.WordWrap = false;
             // 
             // NodeDataProgram
             // 
