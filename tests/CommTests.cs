@@ -39,9 +39,46 @@ public class CommTests
         Assert.True(wifi.isConnected());
         Assert.True(wifi.CloseCurrentPort());
         Assert.False(wifi.isConnected());
-        // CloseCurrentPort leaves the reader thread running; it ends once transFlag is cleared and the peer leaves.
-        wifi.transFlag = false;
+        wifiPeer.ReceiveTimeout = 5000;
+        Assert.Equal(0, wifiPeer.GetStream().Read(new byte[1], 0, 1));
         wifiPeer.Close();
+    }
+
+    [Fact]
+    public void WiFiStopsCountingAPhoneThatLeftAndAcceptsTheNext()
+    {
+        NodeListClass nodes = new NodeListClass();
+        WiFiMethod wifi = new WiFiMethod();
+        wifi.thisNodeListClass = nodes;
+        wifi.portNumber = (ushort)FreePort();
+        wifi.GetPortList();
+        Assert.True(wifi.OpenPort(wifi.Portlist.IndexOf("127.0.0.1")));
+        XNodePhone phone = (XNodePhone)nodes.FindNodeByID(NodeID.PhoneNode);
+        try
+        {
+            TcpClient first = new TcpClient();
+            Assert.True(Packets.Until(() => { try { first.Connect(IPAddress.Loopback, wifi.portNumber); return true; } catch (SocketException) { return false; } }));
+            byte[] packet = Packets.Phone(1f, 1f, 1f);
+            first.GetStream().Write(packet, 0, packet.Length);
+            Assert.True(Packets.Until(() => phone.RefreshTimeCounter == 1));
+            first.Close();
+            Assert.True(Packets.Until(() => !wifi.isConnected()));
+            System.Threading.Thread.Sleep(200);
+            Assert.Equal(1, phone.RefreshTimeCounter);
+
+            using (TcpClient second = new TcpClient())
+            {
+                Assert.True(Packets.Until(() => { try { second.Connect(IPAddress.Loopback, wifi.portNumber); return true; } catch (SocketException) { return false; } }));
+                packet = Packets.Phone(2f, 2f, 2f);
+                second.GetStream().Write(packet, 0, packet.Length);
+                Assert.True(Packets.Until(() => phone.AccX == 2f));
+                Assert.Equal(2, phone.RefreshTimeCounter);
+            }
+        }
+        finally
+        {
+            wifi.CloseCurrentPort();
+        }
     }
 
     [Fact]

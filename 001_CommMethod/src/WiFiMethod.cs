@@ -105,7 +105,7 @@ namespace CommMethod
 
         /// <summary>
         /// The outer loop restarts the listener and waits for a new client after a failed accept or
-        /// stream. The inner loop reads until a read throws.
+        /// stream. The inner loop reads until the client leaves (a zero-byte read) or a read throws.
         /// </summary>
         private void ReceiveMethod()
         {
@@ -136,13 +136,19 @@ namespace CommMethod
                             // while a client is attached.
                             isConnectedSuccess = true;
 
-                            networkStream.Read(receiveBytes, 0, 128);
+                            if (networkStream.Read(receiveBytes, 0, 128) == 0)
+                            {
+                                RefreshTrans();
+                                break;
+                            }
                             thisNodeListClass.NewDataProcess(receiveBytes);
 
 				        }
                         catch (Exception ex)
                         {
-                            MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                            // CloseCurrentPort clears transFlag first: a read it ends is no error.
+                            if (transFlag)
+                                MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                             transFlag = false;
                         }
                     }
@@ -186,7 +192,8 @@ namespace CommMethod
 		}
         public bool CloseCurrentPort()
         {
-            isConnectedSuccess = false;
+            transFlag = false;
+            RefreshTrans();
 
             return true;
         }
