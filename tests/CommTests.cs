@@ -17,20 +17,32 @@ public class CommTests
         return port;
     }
 
-    [Fact]
-    public void WiFiReceivesPhonePacketsIntoTheNodeList()
+    static WiFiMethod OpenWiFi(NodeListClass nodes)
     {
-        NodeListClass nodes = new NodeListClass();
         WiFiMethod wifi = new WiFiMethod();
         wifi.thisNodeListClass = nodes;
         wifi.portNumber = (ushort)FreePort();
         wifi.GetPortList();
         Assert.True(wifi.OpenPort(wifi.Portlist.IndexOf("127.0.0.1")));
+        return wifi;
+    }
 
-        TcpClient wifiPeer = new TcpClient();
-        Assert.True(Packets.Until(() => { try { wifiPeer.Connect(IPAddress.Loopback, wifi.portNumber); return true; } catch (SocketException) { return false; } }));
-        byte[] packet = Packets.Phone(1.5f, -9.75f, 0.25f);
-        wifiPeer.GetStream().Write(packet, 0, packet.Length);
+    /// <summary>Connects a phone to the listening WiFiMethod and sends one packet.</summary>
+    static TcpClient PhoneSends(WiFiMethod wifi, byte[] packet)
+    {
+        TcpClient peer = new TcpClient();
+        Assert.True(Packets.Until(() => { try { peer.Connect(IPAddress.Loopback, wifi.portNumber); return true; } catch (SocketException) { return false; } }));
+        peer.GetStream().Write(packet, 0, packet.Length);
+        return peer;
+    }
+
+    [Fact]
+    public void WiFiReceivesPhonePacketsIntoTheNodeList()
+    {
+        NodeListClass nodes = new NodeListClass();
+        WiFiMethod wifi = OpenWiFi(nodes);
+
+        TcpClient wifiPeer = PhoneSends(wifi, Packets.Phone(1.5f, -9.75f, 0.25f));
 
         XNodePhone phone = (XNodePhone)nodes.FindNodeByID(NodeID.PhoneNode);
         Assert.True(Packets.Until(() => phone.AccX == -9.75f));
@@ -48,29 +60,19 @@ public class CommTests
     public void WiFiStopsCountingAPhoneThatLeftAndAcceptsTheNext()
     {
         NodeListClass nodes = new NodeListClass();
-        WiFiMethod wifi = new WiFiMethod();
-        wifi.thisNodeListClass = nodes;
-        wifi.portNumber = (ushort)FreePort();
-        wifi.GetPortList();
-        Assert.True(wifi.OpenPort(wifi.Portlist.IndexOf("127.0.0.1")));
+        WiFiMethod wifi = OpenWiFi(nodes);
         XNodePhone phone = (XNodePhone)nodes.FindNodeByID(NodeID.PhoneNode);
         try
         {
-            TcpClient first = new TcpClient();
-            Assert.True(Packets.Until(() => { try { first.Connect(IPAddress.Loopback, wifi.portNumber); return true; } catch (SocketException) { return false; } }));
-            byte[] packet = Packets.Phone(1f, 1f, 1f);
-            first.GetStream().Write(packet, 0, packet.Length);
+            TcpClient first = PhoneSends(wifi, Packets.Phone(1f, 1f, 1f));
             Assert.True(Packets.Until(() => phone.RefreshTimeCounter == 1));
             first.Close();
             Assert.True(Packets.Until(() => !wifi.isConnected()));
             System.Threading.Thread.Sleep(200);
             Assert.Equal(1, phone.RefreshTimeCounter);
 
-            using (TcpClient second = new TcpClient())
+            using (PhoneSends(wifi, Packets.Phone(2f, 2f, 2f)))
             {
-                Assert.True(Packets.Until(() => { try { second.Connect(IPAddress.Loopback, wifi.portNumber); return true; } catch (SocketException) { return false; } }));
-                packet = Packets.Phone(2f, 2f, 2f);
-                second.GetStream().Write(packet, 0, packet.Length);
                 Assert.True(Packets.Until(() => phone.AccX == 2f));
                 Assert.Equal(2, phone.RefreshTimeCounter);
             }
