@@ -1,6 +1,8 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
+using System.Windows.Forms;
 using AxMSCommLib;
 using CommMethod;
 using XMoveData;
@@ -27,12 +29,20 @@ public class CommTests
         return wifi;
     }
 
+    /// <summary>Writes a packet in two parts, as a stream may deliver it; the first ends inside the accelerometer value.</summary>
+    static void SendInTwo(NetworkStream stream, byte[] packet)
+    {
+        stream.Write(packet, 0, 18);
+        Thread.Sleep(200);
+        stream.Write(packet, 18, packet.Length - 18);
+    }
+
     /// <summary>Connects a phone to the listening WiFiMethod and sends one packet.</summary>
     static TcpClient PhoneSends(WiFiMethod wifi, byte[] packet)
     {
         TcpClient peer = new TcpClient();
         Assert.True(Packets.Until(() => { try { peer.Connect(IPAddress.Loopback, wifi.portNumber); return true; } catch (SocketException) { return false; } }));
-        peer.GetStream().Write(packet, 0, packet.Length);
+        SendInTwo(peer.GetStream(), packet);
         return peer;
     }
 
@@ -48,12 +58,17 @@ public class CommTests
         Assert.True(Packets.Until(() => phone.AccX == -9.75f));
         Assert.Equal(1.5f, phone.GyroX);
         Assert.Equal(0.25f, phone.ComX);
+        Assert.Equal(1, phone.RefreshTimeCounter);
         Assert.True(wifi.isConnected());
+        int local = wifi.Portlist.IndexOf("127.0.0.1");
+        Assert.Throws<Exception>(() => wifi.OpenPort(local));
         Assert.True(wifi.CloseCurrentPort());
         Assert.False(wifi.isConnected());
         wifiPeer.ReceiveTimeout = 5000;
         Assert.Equal(0, wifiPeer.GetStream().Read(new byte[1], 0, 1));
         wifiPeer.Close();
+        Assert.True(wifi.OpenPort(local));
+        wifi.CloseCurrentPort();
     }
 
     [Fact]
@@ -101,16 +116,62 @@ public class CommTests
             Assert.True(bluetooth.OpenPort(1));
             using (TcpClient link = glove.AcceptTcpClient())
             {
-                byte[] packet = Packets.Phone(2f, 3f, 4f);
-                link.GetStream().Write(packet, 0, packet.Length);
+                SendInTwo(link.GetStream(), Packets.Phone(2f, 3f, 4f));
                 XNodePhone phone = (XNodePhone)nodes.FindNodeByID(NodeID.PhoneNode);
                 Assert.True(Packets.Until(() => phone.ComX == 4f));
                 Assert.Equal(3f, phone.AccX);
+                Assert.Equal(1, phone.RefreshTimeCounter);
                 Assert.True(bluetooth.isOpen());
 
                 Assert.True(bluetooth.CloseCurrentPort());
                 Assert.False(bluetooth.isOpen());
                 Assert.Equal(0, link.GetStream().Read(new byte[1], 0, 1));
+            }
+        }
+        finally
+        {
+            glove.Stop();
+            Environment.SetEnvironmentVariable("BLUETOOTH_DEVICES", null);
+        }
+    }
+
+    [Fact]
+    public void ComManagerNeedsAMethodShowsAFailedOpenAndClosesTheMethodItReplaces()
+    {
+        TcpListener glove = new TcpListener(IPAddress.Loopback, 0);
+        glove.Start();
+        Environment.SetEnvironmentVariable("BLUETOOTH_DEVICES", "glove=" + ((IPEndPoint)glove.LocalEndpoint).Port);
+        try
+        {
+            using (Form form = new Form())
+            {
+                ComManager com = new ComManager();
+                com.thisNodeListClass = new NodeListClass();
+                form.Controls.Add(com);
+                form.Show();
+                com.ReflectCreatePart();
+                Button search = (Button)com.Controls["buttonSearchPort"];
+                Button open = (Button)com.Controls["buttonOpenPort"];
+                Control status = com.Controls["labelComSatus"];
+
+                search.PerformClick();
+                Assert.Null(com.CurrentCommMethod);
+
+                com.ComMethodList.SelectedIndex = com.ComMethodList.Items.IndexOf("标准蓝牙通信");
+                search.PerformClick();
+                Assert.True(Packets.Until(() => com.comboBoxPortList.Items.Count == 1));
+                com.comboBoxPortList.SelectedIndex = 0;
+                open.PerformClick();
+                Assert.Equal("通信已建立", status.Text);
+                using (TcpClient link = glove.AcceptTcpClient())
+                {
+                    open.PerformClick();
+                    Assert.Equal("端口开启失败", status.Text);
+
+                    search.PerformClick();
+                    link.ReceiveTimeout = 5000;
+                    Assert.Equal(0, link.GetStream().Read(new byte[1], 0, 1));
+                }
             }
         }
         finally

@@ -104,9 +104,11 @@ namespace CommMethod
             }
             catch (Exception ex)
             {
+                bluetoothClient.Close();
                 throw ex;
             }
 
+            isConnecting = true;
             ReceiveThread = new Thread(new ThreadStart(ReceiveMethod));
 
             ReceiveThread.Start();
@@ -120,12 +122,11 @@ namespace CommMethod
         }
 
         /// <summary>
-        /// isConnecting turns true only once this thread runs, so isConnected may briefly be false
-        /// right after OpenPort returns.
+        /// OpenPort sets isConnecting before this thread starts, so a close that comes first ends
+        /// it. A link that ends here is closed here.
         /// </summary>
         public void ReceiveMethod()
         {
-            isConnecting = true;
             byte[] ReceiveBytes=new byte[128];
 
             while (isConnecting)
@@ -133,11 +134,16 @@ namespace CommMethod
                 try
                 {
                     Stream stream = bluetoothClient.GetStream();
-                    // A zero-byte read means the remote side closed the link.
-                    if (stream.Read(ReceiveBytes, 0, 128) != 0)
+                    // A packet is 128 bytes: reads go on until it is whole. A zero-byte read
+                    // means the remote side closed the link.
+                    int count = 0, read = 1;
+                    while (count < 128 && (read = stream.Read(ReceiveBytes, count, 128 - count)) != 0)
+                        count += read;
+                    if (read != 0)
                         thisNodeListClass.NewDataProcess(ReceiveBytes);
                     else
                     {
+                        bluetoothClient.Close();
                         isConnecting = false;
                         MessageBox.Show("通信已中断");
                     }
@@ -149,7 +155,10 @@ namespace CommMethod
                 {
                      // CloseCurrentPort clears isConnecting first: a read it ends is no error.
                      if (isConnecting)
+                     {
+                         bluetoothClient.Close();
                          MessageBox.Show (ex.ToString());
+                     }
                      isConnecting=false;
                 }
                

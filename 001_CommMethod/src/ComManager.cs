@@ -21,6 +21,8 @@ namespace CommMethod
         /// </summary>
         private void buttonSearchPort_Click(object sender, EventArgs e)
         {
+            if (ComMethodList.SelectedIndex < 0)
+                return;
 
             //通信方法生成
             Type CommMethodType = Type.GetType(AvailableCommList[ComMethodList.SelectedIndex]);
@@ -31,6 +33,9 @@ namespace CommMethod
             ICommMethod commMethodInstance = instanceCommMethodApplication as ICommMethod;
             if (commMethodInstance != null)
             {
+                // The method being replaced lets go of its port first.
+                if (CurrentCommMethod != null)
+                    CurrentCommMethod.CloseCurrentPort();
                 CurrentCommMethod = commMethodInstance;
                 CurrentCommMethod.thisNodeListClass = thisNodeListClass;
                 UartActiveXComm atlInstance = CurrentCommMethod as UartActiveXComm;
@@ -38,6 +43,8 @@ namespace CommMethod
                     atlInstance.thisAxMSComm = axMSComm1;
             }
 
+            while (panelComm.Controls.Count > 0)
+                panelComm.Controls[0].Dispose();
             panelComm.Controls.Clear();
             XCommUserCtl panelInstance = instanceCommMethodApplication as XCommUserCtl;
             if (panelInstance != null)
@@ -80,10 +87,10 @@ namespace CommMethod
 
             try
             {
-                // The return value is ignored. The status reads "established" whenever no
-                // exception is thrown.
-                CurrentCommMethod.OpenPort(SelectPortIndex);
-                labelComSatus.Text = "通信已建立";
+                if (CurrentCommMethod.OpenPort(SelectPortIndex))
+                    labelComSatus.Text = "通信已建立";
+                else
+                    labelComSatus.Text = "端口开启失败";
             }
             catch (Exception ex)
             {

@@ -246,11 +246,13 @@ namespace CommMethod
 
         private void thisSerialPort_DataReceived(object sender, SerialDataReceivedEventArgs e)
         {
-            // DiscardInBuffer drops everything after one frame, so bytes of a following frame
-            // already received are lost.
-            thisSerialPort.Read(RawBuffer,0,PacketLength+2);
-            thisSerialPort.DiscardInBuffer();
-            DataProcess();
+            // Every whole frame already received is taken in turn; the bytes of a frame still
+            // arriving wait for the next event.
+            while (thisSerialPort.BytesToRead >= PacketLength + 2)
+            {
+                thisSerialPort.Read(RawBuffer,0,PacketLength+2);
+                DataProcess();
+            }
         }
 
         #region ICommMethod 成员

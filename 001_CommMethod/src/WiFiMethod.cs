@@ -53,8 +53,8 @@ namespace CommMethod
 
         /// <summary>
         /// Listens on the local address picked from Portlist at portNumber. Accepting and reading
-        /// run on a separate thread, so true only means the listener was created, not that a client
-        /// connected.
+        /// run on a separate thread, so true only means the listener started, not that a client
+        /// connected. connectFlag stays set until CloseCurrentPort.
         /// </summary>
         public bool OpenPort(int index)
         {
@@ -71,6 +71,8 @@ namespace CommMethod
             {
                 ipaddr = IPAddress.Parse(Portlist[index]);
                 tcpListener = new TcpListener(ipaddr, portNumber);
+                tcpListener.Start();
+                transFlag = true;
                 ReceiveThread = new Thread(new ThreadStart(ReceiveMethod));
                 ReceiveThread.Start();
                 if (tcpListener == null == true)
@@ -89,7 +91,7 @@ namespace CommMethod
                 return false;
 			}
 
-            
+            connectFlag = true;
 
             return true;
 
@@ -104,12 +106,12 @@ namespace CommMethod
 
 
         /// <summary>
-        /// The outer loop restarts the listener and waits for a new client after a failed accept or
-        /// stream. The inner loop reads until the client leaves (a zero-byte read) or a read throws.
+        /// The outer loop restarts the listener and waits for a new client after a failed stream;
+        /// a listener that fails to start or accept is shown and ends the transfer. The inner loop
+        /// reads until the client leaves (a zero-byte read) or a read throws.
         /// </summary>
         private void ReceiveMethod()
         {
-            transFlag = true;
             while (transFlag)
             {
                 try
@@ -118,9 +120,16 @@ namespace CommMethod
                     tcpClient = tcpListener.AcceptTcpClient();
                 
                 }
-                catch
+                catch (Exception ex)
                 {
-                    RefreshTrans();
+                    // CloseCurrentPort clears transFlag and stops the listener: the accept it ends
+                    // is no error. Any other failure would come again at once.
+                    if (transFlag)
+                    {
+                        RefreshTrans();
+                        MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    }
+                    transFlag = false;
                     continue;
                 }
                 try
@@ -136,7 +145,12 @@ namespace CommMethod
                             // while a client is attached.
                             isConnectedSuccess = true;
 
-                            if (networkStream.Read(receiveBytes, 0, 128) == 0)
+                            // A phone packet is 128 bytes: reads go on until it is whole, or until
+                            // a zero-byte read says the client left.
+                            int count = 0, read = 1;
+                            while (count < 128 && (read = networkStream.Read(receiveBytes, count, 128 - count)) != 0)
+                                count += read;
+                            if (read == 0)
                             {
                                 RefreshTrans();
                                 break;
@@ -147,9 +161,14 @@ namespace CommMethod
                         catch (Exception ex)
                         {
                             // CloseCurrentPort clears transFlag first: a read it ends is no error.
+                            // A read that fails otherwise ends this client only, and the outer
+                            // loop waits for the next.
                             if (transFlag)
+                            {
+                                RefreshTrans();
                                 MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                            transFlag = false;
+                            }
+                            break;
                         }
                     }
                 }
@@ -185,7 +204,6 @@ namespace CommMethod
             {
                 tcpListener.Stop();
 			}
-            connectFlag = false;
             isConnectedSuccess = false;
         
 
@@ -193,6 +211,7 @@ namespace CommMethod
         public bool CloseCurrentPort()
         {
             transFlag = false;
+            connectFlag = false;
             RefreshTrans();
 
             return true;
