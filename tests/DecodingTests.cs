@@ -42,12 +42,14 @@ public class DecodingTests
         for (int i = 0; i < 32; i++)
         {
             nodes.NewDataProcess(Packets.Mems((byte)NodeID.HeadNode, 0xE7));
+            nodes.NewDataProcess(Packets.Mems((byte)NodeID.RightLegNode, 0xE7));
             byte[] original = new byte[XNodeHandOriginal.WirelessPactetLength];
             original[0] = (byte)NodeID.LeftHandNode;
             nodes.NewDataProcess(original);
         }
         nodes.GetNodeLosePacketRate();
         Assert.Equal(1f, nodes.FindNodeByID(NodeID.HeadNode).PacketLoseRate);
+        Assert.Equal(1f, nodes.FindNodeByID(NodeID.RightLegNode).PacketLoseRate);
         Assert.Equal(1f, nodes.FindNodeByID(NodeID.LeftHandNode).PacketLoseRate);
         Assert.Equal(0f, nodes.FindNodeByID(NodeID.WaistNode).PacketLoseRate);
         nodes.GetNodeLosePacketRate();

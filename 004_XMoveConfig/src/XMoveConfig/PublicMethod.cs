@@ -97,6 +97,7 @@ namespace XMoveConfig
             try
             {
                 RunPGR.Start();
+                RunPGR.Dispose();
                 return true;
             }
             catch (System.Exception ex)
@@ -117,6 +118,7 @@ namespace XMoveConfig
             try
             {
                 RunPGR.Start();
+                RunPGR.Dispose();
             }
             catch (System.Exception ex)
             {
@@ -132,6 +134,7 @@ namespace XMoveConfig
             try
             {
                 Process myProcess = Process.Start(mPro);
+                if (myProcess != null) myProcess.Dispose();
             }
             catch (System.Exception ex)
             {

@@ -503,19 +503,19 @@ namespace XMoveData
     {
         /// <summary>
         /// Each list index equals its NodeID value, because the constructor adds one node per value
-        /// from 0 to XNodeNum-1. NewDataProcess relies on this.
+        /// from 0 to RightLegNode. NewDataProcess relies on this.
         /// </summary>
         public List<XNode> NodeList = new List<XNode>();
 
         public NodeID SelectedID = NodeID.PhoneNode;                                                       //!<----当前控制的设备ID
 
         /// <summary>
-        /// Index 6 has no named NodeID and becomes an XNodeMini. With XNodeNum = 13, RightLegNode
-        /// (13) gets no entry, so FindNodeByID returns null for it.
+        /// Index 6 has no named NodeID and becomes an XNodeMini, so the XNodeNum named nodes take
+        /// indexes 0 to 13.
         /// </summary>
         public NodeListClass()
         {
-            for (int i = 0; i < XMove_Config.XNodeNum; i++)
+            for (int i = 0; i <= (int)NodeID.RightLegNode; i++)
             {
                 NodeID thisID = (NodeID)i;
                 switch (thisID)
@@ -571,8 +571,8 @@ namespace XMoveData
             }
         }
         /// <summary>
-        /// One work-mode byte per node, in ID order. Every node must already have a WorkMode, or
-        /// this throws.
+        /// One work-mode byte per node from 0 to XNodeNum-1, in ID order. Every node must already
+        /// have a WorkMode, or this throws.
         /// </summary>
         public byte[] GetBackControlMethod()                           //!<-----------获取数据包返回的协议
         {
