@@ -36,7 +36,7 @@ namespace PatternRecogLib
             Sw[0] = acclnoise * acclnoise * (float)Math.Pow(dt, 4) / 4;
             Sw[1] = acclnoise * acclnoise * (float)Math.Pow(dt, 3) / 2;
             Sw[2] = acclnoise * acclnoise * (float)Math.Pow(dt, 3) / 2;
-            Sw[3] = acclnoise * acclnoise * (float)Math.Pow(dt, 1) / 2;
+            Sw[3] = acclnoise * acclnoise * (float)Math.Pow(dt, 2);
             // P restarts from the new process noise, discarding any previous covariance, so call
             // this before the first update.
             P = (float[])Sw.Clone();

@@ -107,8 +107,10 @@ namespace PatternRecogLib
         {
             try
             {
-                myHandRecogmodel = SVM.Model.Read(Application.StartupPath + "\\SVMLib\\" + name + "Model.txt");
+                // The model is kept only once its range has been read too, so the two stay a pair.
+                SVM.Model loadedModel = SVM.Model.Read(Application.StartupPath + "\\SVMLib\\" + name + "Model.txt");
                 range = SVM.RangeTransform.Read(Application.StartupPath + "\\SVMLib\\" + name + "Range.txt");
+                myHandRecogmodel = loadedModel;
             }
             catch
             {
