@@ -91,8 +91,6 @@ namespace CommMethod
             }
             BluetoothRadio.PrimaryRadio.Mode = RadioMode.Connectable;//设置为connectable模式
 
-            BluetoothDeviceInfo device1 = new BluetoothDeviceInfo(devices[index].DeviceAddress);
-
             bluetoothClient = new BluetoothClient();
 
             // The remote device must expose this RFCOMM service class for Connect to succeed.

@@ -187,10 +187,9 @@ namespace CommMethod
 
         private void thisAxMSComm_OnComm(object sender, EventArgs e)
         {
-            object varInput = thisAxMSComm.Input;
             // The buffer is replaced by whatever Input returns. DataProcess reads index
             // PacketLength+1, so shorter input throws.
-            RawBuffer = (byte[])varInput;
+            RawBuffer = (byte[])thisAxMSComm.Input;
             DataProcess();
         }
 

@@ -65,17 +65,14 @@ namespace CommMethod
 				throw new Exception("Transfer already began!");
 			}
 
-            IPAddress ipaddr;
-
             try
             {
-                ipaddr = IPAddress.Parse(Portlist[index]);
-                tcpListener = new TcpListener(ipaddr, portNumber);
+                tcpListener = new TcpListener(IPAddress.Parse(Portlist[index]), portNumber);
                 tcpListener.Start();
                 transFlag = true;
                 ReceiveThread = new Thread(new ThreadStart(ReceiveMethod));
                 ReceiveThread.Start();
-                if (tcpListener == null == true)
+                if (tcpListener == null)
                 {
                     throw new Exception("错误的IP地址或端口");
                 }
@@ -197,7 +194,7 @@ namespace CommMethod
             if (tcpClient != null)
             {
                 tcpClient.Close();
-                ((IDisposable)tcpClient).Dispose();
+                tcpClient.Dispose();
                 tcpClient = null;
 			}
             if (tcpListener != null)
@@ -229,12 +226,10 @@ namespace CommMethod
         {
 
             IPHostEntry hostEntry = Dns.Resolve(Dns.GetHostName());
-            IPAddress ipaddr;
 
             foreach (IPAddress address in hostEntry.AddressList)
             {
-                ipaddr = address;
-                Portlist.Add(ipaddr.ToString());
+                Portlist.Add(address.ToString());
             }
             
 
