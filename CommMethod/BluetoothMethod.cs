@@ -125,7 +125,7 @@ namespace CommMethod
         /// </summary>
         public void ReceiveMethod()
         {
-            byte[] ReceiveBytes=new byte[128];
+            byte[] ReceiveBytes=new byte[XMove_Config.XPHONE_PACKETLENGTH];
 
             while (isConnecting)
             {
@@ -135,7 +135,7 @@ namespace CommMethod
                     // A packet is 128 bytes: reads go on until it is whole. A zero-byte read
                     // means the remote side closed the link.
                     int count = 0, read = 1;
-                    while (count < 128 && (read = stream.Read(ReceiveBytes, count, 128 - count)) != 0)
+                    while (count < XMove_Config.XPHONE_PACKETLENGTH && (read = stream.Read(ReceiveBytes, count, XMove_Config.XPHONE_PACKETLENGTH - count)) != 0)
                         count += read;
                     if (read != 0)
                         thisNodeListClass.NewDataProcess(ReceiveBytes);

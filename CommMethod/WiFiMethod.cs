@@ -17,7 +17,7 @@ namespace CommMethod
         private Thread ReceiveThread;
         private NetworkStream networkStream;
         private TcpListener tcpListener;
-        private byte[] receiveBytes = new byte[128];
+        private byte[] receiveBytes = new byte[XMove_Config.XPHONE_PACKETLENGTH];
         ushort portNumber_;//端口号
         public ushort portNumber
         {
@@ -145,7 +145,7 @@ namespace CommMethod
                             // A phone packet is 128 bytes: reads go on until it is whole, or until
                             // a zero-byte read says the client left.
                             int count = 0, read = 1;
-                            while (count < 128 && (read = networkStream.Read(receiveBytes, count, 128 - count)) != 0)
+                            while (count < XMove_Config.XPHONE_PACKETLENGTH && (read = networkStream.Read(receiveBytes, count, XMove_Config.XPHONE_PACKETLENGTH - count)) != 0)
                                 count += read;
                             if (read == 0)
                             {

@@ -201,24 +201,24 @@ namespace XMoveData
             if (buffer.Length != 16)
                 return false;
             //!<-----------如果模式不匹配，则不处理
-            if (WorkMode == null || WorkMode.WorkModeToByte() != buffer[1])
+            if (WorkMode == null || WorkMode.WorkModeToByte() != buffer[XMove_Config.XMEMS_WORKMODE_DF])
             {
                 return false;
             }
             //!<--------------记录当前状态---------
-            CellVolunm = (buffer[2] & 0xC0) >> 3;
+            CellVolunm = (buffer[XMove_Config.XMEMS_CELLVOLUNM_DF] & 0xC0) >> 3;
             //<!----MEMS数据处理部分---
-            GyroX = XNodeMEMS.GyroDataTransform(buffer[4], buffer[5]);
-            GyroY = XNodeMEMS.GyroDataTransform(buffer[6], buffer[7]);
-            GyroZ = XNodeMEMS.GyroDataTransform(buffer[8], buffer[9]);
+            GyroX = XNodeMEMS.GyroDataTransform(buffer[XMove_Config.XMEMS_GYRO_DF], buffer[XMove_Config.XMEMS_GYRO_DF + 1]);
+            GyroY = XNodeMEMS.GyroDataTransform(buffer[XMove_Config.XMEMS_GYRO_DF + 2], buffer[XMove_Config.XMEMS_GYRO_DF + 3]);
+            GyroZ = XNodeMEMS.GyroDataTransform(buffer[XMove_Config.XMEMS_GYRO_DF + 4], buffer[XMove_Config.XMEMS_GYRO_DF + 5]);
 
-            AccX = XNodeMEMS.AccDataTransform(buffer[10]);
-            AccY = XNodeMEMS.AccDataTransform(buffer[11]);
-            AccZ = XNodeMEMS.AccDataTransform(buffer[12]);
+            AccX = XNodeMEMS.AccDataTransform(buffer[XMove_Config.XMEMS_ACC_DF]);
+            AccY = XNodeMEMS.AccDataTransform(buffer[XMove_Config.XMEMS_ACC_DF + 1]);
+            AccZ = XNodeMEMS.AccDataTransform(buffer[XMove_Config.XMEMS_ACC_DF + 2]);
 
-            ComX = XNodeMEMS.AccDataTransform(buffer[13]);
-            ComY = XNodeMEMS.AccDataTransform(buffer[14]);
-            ComZ = XNodeMEMS.AccDataTransform(buffer[15]);
+            ComX = XNodeMEMS.AccDataTransform(buffer[XMove_Config.XMEMS_COM_DF]);
+            ComY = XNodeMEMS.AccDataTransform(buffer[XMove_Config.XMEMS_COM_DF + 1]);
+            ComZ = XNodeMEMS.AccDataTransform(buffer[XMove_Config.XMEMS_COM_DF + 2]);
 
             // isRefreshed is set and the packet counted only after a packet has been decoded in
             // full. Rejected packets leave the earlier readings, the flag and the count unchanged.
@@ -249,21 +249,21 @@ namespace XMoveData
             if (buffer.Length != WirelessPactetLength)
                 return false;
 
-            mAction = buffer[2];
-            mKey = buffer[3];
-            mWorkMode = buffer[1];
-            ChildWorkMode = buffer[4];
+            mAction = buffer[XMove_Config.XMEMSOriginal_ACTION_DF];
+            mKey = buffer[XMove_Config.XMEMSOriginal_KEY_DF];
+            mWorkMode = buffer[XMove_Config.XMEMSOriginal_WORKMODE_DF];
+            ChildWorkMode = buffer[XMove_Config.XMEMSOriginal_CHILDWORKMODE_DF];
 
             //<!----MEMS数据处理部分---
-            GyroX = XNodeMEMS.GyroDataTransform(buffer[9], buffer[10]);
-            GyroY = XNodeMEMS.GyroDataTransform(buffer[11], buffer[12]);
-            GyroZ = XNodeMEMS.GyroDataTransform(buffer[13], buffer[14]);
+            GyroX = XNodeMEMS.GyroDataTransform(buffer[XMove_Config.XMEMSOriginal_GYRO_DF], buffer[XMove_Config.XMEMSOriginal_GYRO_DF + 1]);
+            GyroY = XNodeMEMS.GyroDataTransform(buffer[XMove_Config.XMEMSOriginal_GYRO_DF + 2], buffer[XMove_Config.XMEMSOriginal_GYRO_DF + 3]);
+            GyroZ = XNodeMEMS.GyroDataTransform(buffer[XMove_Config.XMEMSOriginal_GYRO_DF + 4], buffer[XMove_Config.XMEMSOriginal_GYRO_DF + 5]);
 
             // Here the low byte comes first: byte 22 is the high byte and byte 21 the low byte. In
             // Mode 0 the sign bit is bit 1 and the divisor is 25.6.
-            AccX = XNodeMEMS.AccDataTransform(buffer[22], buffer[21], 0);
-            AccY = XNodeMEMS.AccDataTransform(buffer[24], buffer[23], 0);
-            AccZ = XNodeMEMS.AccDataTransform(buffer[26], buffer[25], 0);
+            AccX = XNodeMEMS.AccDataTransform(buffer[XMove_Config.XMEMSOriginal_ACC_DF + 1], buffer[XMove_Config.XMEMSOriginal_ACC_DF], 0);
+            AccY = XNodeMEMS.AccDataTransform(buffer[XMove_Config.XMEMSOriginal_ACC_DF + 3], buffer[XMove_Config.XMEMSOriginal_ACC_DF + 2], 0);
+            AccZ = XNodeMEMS.AccDataTransform(buffer[XMove_Config.XMEMSOriginal_ACC_DF + 5], buffer[XMove_Config.XMEMSOriginal_ACC_DF + 4], 0);
 
             ComX = XNodeMEMS.AccDataTransform(buffer[13]);
             ComY = XNodeMEMS.AccDataTransform(buffer[14]);
@@ -346,10 +346,10 @@ namespace XMoveData
                         GyroX = XMoveConfig.PublicMethod.ByteToFloat(Buffer, XMove_Config.XPHONE_GYRO_DF);                                      //Gryo
                         GyroY = XMoveConfig.PublicMethod.ByteToFloat(Buffer, XMove_Config.XPHONE_GYRO_DF + 4);
                         GyroZ = XMoveConfig.PublicMethod.ByteToFloat(Buffer, XMove_Config.XPHONE_GYRO_DF + 8);
-                        MouseEvent = Buffer[40];
+                        MouseEvent = Buffer[XMove_Config.XPHONE_MOUSE_DF];
                         RealMouseX = XMoveConfig.PublicMethod.ByteToFloat(Buffer, 41);
                         RealMouseY = XMoveConfig.PublicMethod.ByteToFloat(Buffer, 45);
-                        KeyEvent = Buffer[49];
+                        KeyEvent = Buffer[XMove_Config.XPHONE_KEY_DF];
                     }
                     break;
                 default:
@@ -487,7 +487,7 @@ namespace XMoveData
         {
             if (Buffer == null || Buffer.Length <= XMove_Config.XMEMS_KEYBOARD_DF)
                 return false;
-            thisKeyBoardState = ByteToKeyBoradState(Buffer[2]);
+            thisKeyBoardState = ByteToKeyBoradState(Buffer[XMove_Config.XMEMS_KEYBOARD_DF]);
             // lastKeyBoardState starts all false, so the first packet reports DOWN for every key
             // already held.
             thisKeyChanged = CheckKeyBoardChanged(thisKeyBoardState, this.lastKeyBoardState);
