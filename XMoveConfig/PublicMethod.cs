@@ -12,13 +12,10 @@ namespace XMoveConfig
         public static byte[] IntToByte(int i)
         {
             byte[] array = new byte[4];
-            array[0] = (byte)(255 & i);
-            array[1] = (byte)((65280 & i) >> 8);
-            array[2] = (byte)((16711680 & i) >> 16);
-            // -16777216 is the mask 0xFF000000. The arithmetic shift copies the sign bit into the
-            // upper bits, but the byte cast keeps only the low 8 bits, so negative values still
-            // give the correct top byte.
-            array[3] = (byte)((-16777216 & i) >> 24);
+            array[0] = (byte)(0xFF & i);
+            array[1] = (byte)((0xFF00 & i) >> 8);
+            array[2] = (byte)((0xFF0000 & i) >> 16);
+            array[3] = (byte)((0xFF000000 & i) >> 24);
             return array;
         }
 
@@ -29,8 +26,8 @@ namespace XMoveConfig
         public static byte[] ShortToByte(ushort i)
         {
             byte[] array = new byte[2];
-            array[0] = (byte)(255 & i);
-            array[1] = (byte)((65280 & i) >> 8);
+            array[0] = (byte)(0xFF & i);
+            array[1] = (byte)((0xFF00 & i) >> 8);
             return array;
         }
         /// <summary>

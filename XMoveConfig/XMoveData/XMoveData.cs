@@ -134,10 +134,8 @@ namespace XMoveData
         /// </summary>
         public static float GyroDataTransform(Byte a, Byte b)
         {
-            sbyte temp_a = (sbyte)a;
-            Byte temp_b = b;
-            int m = temp_a << 8;
-            m += temp_b;
+            int m = (sbyte)a << 8;
+            m += b;
             return 0.061f * m;
         }
         public static float CompassDataTransform(Byte D1)
