@@ -94,10 +94,10 @@ namespace CommMethod
             bluetoothClient = new BluetoothClient();
 
             // The remote device must expose this RFCOMM service class for Connect to succeed.
-            Guid mServiveClass = Guid.Parse("fa87c0d0-afac-11de-8a39-0800200c9a66");//搜索到的蓝牙设备的GUID.
+            Guid mServiceClass = Guid.Parse("fa87c0d0-afac-11de-8a39-0800200c9a66");//搜索到的蓝牙设备的GUID.
             try
             {
-                bluetoothClient.Connect(devices[index].DeviceAddress, mServiveClass);//通过建立蓝牙套接字建立蓝牙连接
+                bluetoothClient.Connect(devices[index].DeviceAddress, mServiceClass);//通过建立蓝牙套接字建立蓝牙连接
              
             }
             catch (Exception ex)

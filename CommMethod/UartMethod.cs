@@ -129,10 +129,10 @@ namespace CommMethod
            byte[] result = new byte[15];
            result[0]=0x23;
            result[14]=0x24;
-           byte[] freshconts=thisNodeListClass.GetBackControlMethod();
+           byte[] workModeBytes=thisNodeListClass.GetBackControlMethod();
            for (int i = 0; i < 13;i++ )
            {
-               result[i + 1] = freshconts[i];
+               result[i + 1] = workModeBytes[i];
            }
            return result;
        }

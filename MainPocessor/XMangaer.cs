@@ -99,7 +99,7 @@ namespace MainPocessor
 			this.buttonSTART.TabIndex = 3;
 			this.buttonSTART.Text = "开始！";
 			this.buttonSTART.UseVisualStyleBackColor = true;
-			this.buttonSTART.Click += new System.EventHandler(this.button1_Click);
+			this.buttonSTART.Click += new System.EventHandler(this.buttonSTART_Click);
 			// 
 			// Maintimer
 			// 
@@ -198,7 +198,7 @@ namespace MainPocessor
 
 		}
 
-		private void button1_Click(object sender, EventArgs e)
+		private void buttonSTART_Click(object sender, EventArgs e)
 		{
 			if(!isStarted) StartProcess();
 		}

@@ -425,57 +425,57 @@ namespace XMoveData
         /// </summary>
         public static List<KeyBoardChanged> CheckKeyBoardChanged(KeyBoardState thisKeyBoardState, KeyBoardState LastKeyBoardState)
         {
-            List<KeyBoardChanged> T = new List<KeyBoardChanged>();
+            List<KeyBoardChanged> changes = new List<KeyBoardChanged>();
             if (thisKeyBoardState.KEYUP == true && LastKeyBoardState.KEYUP == false)
             {
-                T.Add(KeyBoardChanged.KEYUP_DOWN);
+                changes.Add(KeyBoardChanged.KEYUP_DOWN);
             }
             else if (thisKeyBoardState.KEYUP == false && LastKeyBoardState.KEYUP == true)
             {
-                T.Add(KeyBoardChanged.KEYUP_UP);
+                changes.Add(KeyBoardChanged.KEYUP_UP);
             }
             if (thisKeyBoardState.KEYDOWN == true && LastKeyBoardState.KEYDOWN == false)
             {
-                T.Add(KeyBoardChanged.KEYDOWN_DOWN);
+                changes.Add(KeyBoardChanged.KEYDOWN_DOWN);
             }
             else if (thisKeyBoardState.KEYDOWN == false && LastKeyBoardState.KEYDOWN == true)
             {
-                T.Add(KeyBoardChanged.KEYDOWN_UP);
+                changes.Add(KeyBoardChanged.KEYDOWN_UP);
             }
             if (thisKeyBoardState.KEYLEFT == true && LastKeyBoardState.KEYLEFT == false)
             {
-                T.Add(KeyBoardChanged.KEYLEFT_DOWN);
+                changes.Add(KeyBoardChanged.KEYLEFT_DOWN);
             }
             else if (thisKeyBoardState.KEYLEFT == false && LastKeyBoardState.KEYLEFT == true)
             {
-                T.Add(KeyBoardChanged.KEYLEFT_UP);
+                changes.Add(KeyBoardChanged.KEYLEFT_UP);
             }
             if (thisKeyBoardState.KEYRIGHT == true && LastKeyBoardState.KEYRIGHT == false)
             {
-                T.Add(KeyBoardChanged.KEYRIGHT_DOWN);
+                changes.Add(KeyBoardChanged.KEYRIGHT_DOWN);
             }
             else if (thisKeyBoardState.KEYRIGHT == false && LastKeyBoardState.KEYRIGHT == true)
             {
-                T.Add(KeyBoardChanged.KEYRIGHT_UP);
+                changes.Add(KeyBoardChanged.KEYRIGHT_UP);
             }
             if (thisKeyBoardState.KEYENTER == true && LastKeyBoardState.KEYENTER == false)
             {
-                T.Add(KeyBoardChanged.KEYENTER_DOWN);
+                changes.Add(KeyBoardChanged.KEYENTER_DOWN);
             }
             else if (thisKeyBoardState.KEYENTER == false && LastKeyBoardState.KEYENTER == true)
             {
-                T.Add(KeyBoardChanged.KEYENTER_UP);
+                changes.Add(KeyBoardChanged.KEYENTER_UP);
             }
             if (thisKeyBoardState.KEYCANCEL == true && LastKeyBoardState.KEYCANCEL == false)
             {
-                T.Add(KeyBoardChanged.KEYCANCEL_DOWN);
+                changes.Add(KeyBoardChanged.KEYCANCEL_DOWN);
             }
             else if (thisKeyBoardState.KEYCANCEL == false && LastKeyBoardState.KEYCANCEL == true)
             {
-                T.Add(KeyBoardChanged.KEYCANCEL_UP);
+                changes.Add(KeyBoardChanged.KEYCANCEL_UP);
             }
 
-            return T;
+            return changes;
         }
         /// <summary>
         /// The key state is updated before the base MEMS checks run. A packet that base rejects
