@@ -87,7 +87,7 @@ namespace CommMethod
         public void DataProcess()
         {
 
-            if (RawBuffer[0] != 0x23 || RawBuffer[PacketLength+1] != 0x24)
+            if (RawBuffer[0] != XMove_Config.UartPacketHead || RawBuffer[PacketLength+1] != XMove_Config.UartPacketBack)
                 return;
             for (int i = 1; i < PacketLength + 1; i++)
             {
@@ -126,11 +126,11 @@ namespace CommMethod
        /// </summary>
        protected byte[] GetControlMethod()
        {
-           byte[] result = new byte[15];
-           result[0]=0x23;
-           result[14]=0x24;
+           byte[] result = new byte[XMove_Config.XNodeNum + 2];
+           result[0]=XMove_Config.UartPacketHead;
+           result[XMove_Config.XNodeNum + 1]=XMove_Config.UartPacketBack;
            byte[] workModeBytes=thisNodeListClass.GetBackControlMethod();
-           for (int i = 0; i < 13;i++ )
+           for (int i = 0; i < XMove_Config.XNodeNum;i++ )
            {
                result[i + 1] = workModeBytes[i];
            }
