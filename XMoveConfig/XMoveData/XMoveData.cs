@@ -162,7 +162,7 @@ namespace XMoveData
             Byte[] P1 = new Byte[] { 0x01, 0x03, 0x07, 0x0F };
             Byte[] P2 = new Byte[] { 0x01, 0x02, 0x04, 0x08 };
             // Mode 0 tests bit 1 and divides by 25.6. Mode 1 tests bit 2 and divides by 51.2.
-            Byte Mask = (Byte)(0x01 << (Byte)(Mode + 1));
+            Byte Mask = (Byte)(0x01 << (Mode + 1));
             UInt32 UtempAcc = 0;
             if (((D1 & Mask) != Mask))
             {
