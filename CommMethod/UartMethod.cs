@@ -210,7 +210,7 @@ namespace CommMethod
             : base()
         {
             // A 32-byte payload gives 34-byte raw frames.
-            PacketLength = 32;
+            PacketLength = XMove_Config.XMEMSOriginal_PacketLength;
             RawBuffer = new byte[PacketLength + 2];
             RealBuffer = new byte[PacketLength];
         }
@@ -302,7 +302,7 @@ namespace CommMethod
        public UartSerialCommOriginal()
            : base()
        {
-           PacketLength = 32;
+           PacketLength = XMove_Config.XMEMSOriginal_PacketLength;
            RawBuffer = new byte[PacketLength + 2];
            RealBuffer = new byte[PacketLength];
 

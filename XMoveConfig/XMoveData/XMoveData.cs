@@ -345,8 +345,8 @@ namespace XMoveData
                         GyroY = XMoveConfig.PublicMethod.ByteToFloat(Buffer, XMove_Config.XPHONE_GYRO_DF + 4);
                         GyroZ = XMoveConfig.PublicMethod.ByteToFloat(Buffer, XMove_Config.XPHONE_GYRO_DF + 8);
                         MouseEvent = Buffer[XMove_Config.XPHONE_MOUSE_DF];
-                        RealMouseX = XMoveConfig.PublicMethod.ByteToFloat(Buffer, 41);
-                        RealMouseY = XMoveConfig.PublicMethod.ByteToFloat(Buffer, 45);
+                        RealMouseX = XMoveConfig.PublicMethod.ByteToFloat(Buffer, XMove_Config.XPHONE_MOUSE_DF + 1);
+                        RealMouseY = XMoveConfig.PublicMethod.ByteToFloat(Buffer, XMove_Config.XPHONE_MOUSE_DF + 5);
                         KeyEvent = Buffer[XMove_Config.XPHONE_KEY_DF];
                     }
                     break;
